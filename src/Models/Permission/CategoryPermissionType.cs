@@ -1,0 +1,8 @@
+namespace GoldLimiterShared.Models.Permission
+{
+    public enum CategoryPermissionType
+    {
+        Regular = 0,
+        WithSiteList = 1,
+    }
+}
