@@ -8,6 +8,7 @@
  */
 using System;
 using GoldLimiterShared.Models;
+using MonitorSettings = GoldLimiterShared.Models.MonitorSettings;
 
 namespace GoldLimiterShared.Helpers
 {

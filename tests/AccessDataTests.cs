@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GoldLimiterShared.Controllers;
+using GoldLimiterShared.Helpers;
+using GoldLimiterShared.Models.AccessData;
+using GoldLimiterShared.Models.MonitorSettings;
+using Xunit;
+
+namespace GoldLimiterShared.Tests
+{
+    public class AccessDataTests
+    {
+        /// <summary>
+        /// A Wednesday, midnight local time
+        /// </summary>
+        static readonly DateTime Wednesday = new DateTime(2025, 6, 11);
+
+        /// <summary>
+        /// Adds one access at a local time, stored in UTC as the engine writes it
+        /// </summary>
+        internal static void AddAccess(AccessDataController controller, int id, string domain, DateTime localTime, short duration)
+        {
+            if (!controller.DomainRows.ContainsKey(id))
+            {
+                var row = controller.GetNewMonitorDomainRow(domain);
+                row.Id = id;
+                controller.DomainRows.Add(id, row);
+            }
+            long day = TimeHelper.GetTotalDaysUnix(localTime);
+            var daily = controller.DomainRows[id].DailyAccessData;
+            if (!daily.ContainsKey(day))
+            {
+                daily.Add(day, new DailyAccessData(day));
+            }
+            long utc = TimeHelper.ConvertLocalTimeToUnixUTC(TimeHelper.GetUnixTime(localTime));
+            daily[day].MonitorAccessRows.Add(controller.GetNewMonitorAccessRow(id, utc, duration));
+        }
+
+        [Fact]
+        public void MonitorLogsAreWrittenAndLoadedBackOnlyWhenTheTimestampChanges()
+        {
+            var writer = new AccessDataController();
+            AddAccess(writer, 1, "www.example.org", Wednesday.AddHours(10), 60);
+            AddAccess(writer, 1, "www.example.org", Wednesday.AddHours(11), 40);
+            AddAccess(writer, 1, "www.example.org", Wednesday.AddDays(1).AddHours(10), 30);
+            AddAccess(writer, 2, "news.example.com", Wednesday.AddDays(2).AddHours(10), 45);
+            writer.MonitorDomainHeader.Timestamp = 500;
+            writer.Save(FileHelper.MonitorDomainLocation, FileHelper.MonitorAccessLocation);
+
+            var reader = new AccessDataController();
+            Assert.Equal(-1, reader.LoadTimeStamp(FileHelper.MonitorDomainLocation + ".missing"));
+            Assert.Equal(500, reader.LoadTimeStamp(FileHelper.MonitorDomainLocation));
+            reader.Load();
+            Assert.True(reader.DataLoaded);
+            Assert.Equal("news.example.com", reader.DomainRows[2].Domain);
+            var days = reader.DomainRows[1].DailyAccessData;
+            Assert.Equal(2, days.Count);
+            Assert.Equal(100, days[TimeHelper.GetTotalDaysUnix(Wednesday)].TotalTimeInSeconds);
+            Assert.Equal(TimeHelper.GetUnixTime(Wednesday.AddHours(11)),
+                days[TimeHelper.GetTotalDaysUnix(Wednesday)].MonitorAccessRows[1].AccessTime);
+            Assert.Equal(Wednesday, reader.AllPeriodStartingDate);
+            Assert.Equal(Wednesday.AddDays(2), reader.AllPeriodEndingDate);
+
+            reader.Clear();
+            reader.Load();
+            Assert.False(reader.DataLoaded);
+            Assert.Empty(reader.DomainRows);
+
+            writer.MonitorDomainHeader.Timestamp = 600;
+            writer.Save(FileHelper.MonitorDomainLocation, FileHelper.MonitorAccessLocation);
+            reader.Load();
+            Assert.True(reader.DataLoaded);
+            Assert.Equal(2, reader.DomainRows.Count);
+        }
+
+        [Fact]
+        public void ReportsGroupSortCutAndPriceTheLoadedLogs()
+        {
+            var writer = new AccessDataController();
+            AddAccess(writer, 1, "www.facebook.com", Wednesday.AddHours(10), 600);
+            AddAccess(writer, 1, "www.facebook.com", Wednesday.AddHours(11), 600);
+            AddAccess(writer, 1, "www.facebook.com", Wednesday.AddHours(12), 600);
+            AddAccess(writer, 2, "apps.facebook.com", Wednesday.AddHours(10).AddMinutes(5), 1200);
+            AddAccess(writer, 3, "mail.google.com", Wednesday.AddHours(14), 900);
+            AddAccess(writer, 4, "example.org", Wednesday.AddHours(15), 300);
+            // Saturday is not monitored by default
+            AddAccess(writer, 4, "example.org", Wednesday.AddDays(3).AddHours(10), 3000);
+            writer.MonitorDomainHeader.Timestamp = DateTime.Now.Ticks;
+            string domainFile = FileHelper.MonitorDomainLocation + ".report";
+            string accessFile = FileHelper.MonitorAccessLocation + ".report";
+            writer.Save(domainFile, accessFile);
+
+            var settings = MonitorSettingsController.Instance;
+            settings.MonitorSettings.SetDefault();
+            settings.Header.HourlyBillingRate = 10f;
+            var reports = new AccessDataController();
+            reports.Load(domainFile, accessFile);
+
+            var top = reports.GetTop10Domains(Wednesday, Wednesday.AddDays(3), 0, false);
+            Assert.Equal(new[] { "facebook.com", "mail.google.com", "example.org" }, top.Select(r => r.Domain));
+            var facebook = top[0];
+            Assert.Equal(new[] { "www.facebook.com", "apps.facebook.com" }, facebook.SortedSubdomainsByUsage.Select(r => r.Domain));
+            Assert.Equal(3000, facebook.TotalSecondsSpent);
+            Assert.Equal("0 hrs 50 min", facebook.TotalSpentString);
+            Assert.Equal(10f * 3000 / 3600, facebook.TotalCost, 3);
+            // Wednesday to Friday are the monitored days of the range
+            Assert.Equal(1000, facebook.AverageSeconds);
+            int total;
+            MonitorResultsHelper.GetTotals(top, out total);
+            Assert.Equal(3900, total);
+
+            var day = reports.GetDomainsForDay(Wednesday.AddHours(20), 1, 0, false);
+            Assert.Equal("facebook.com", Assert.Single(day).Domain);
+            Assert.Equal(new[] { "www.facebook.com" }, day[0].SortedSubdomainsByUsage.Select(r => r.Domain));
+
+            var all = reports.GetAllDomains(DateTime.MinValue, DateTime.MinValue, 600, false);
+            Assert.Equal(new[] { "facebook.com", "mail.google.com" }, all.Select(r => r.Domain));
+
+            MonitorExcludedController.Instance.AddExcludedDomain("apps.facebook.com");
+            try
+            {
+                var filtered = reports.GetTop10Domains(Wednesday, Wednesday.AddDays(3), 0, true);
+                Assert.Equal(1800, filtered[0].TotalSecondsSpent);
+                Assert.Equal(new[] { "www.facebook.com" }, filtered[0].SortedSubdomainsByUsage.Select(r => r.Domain));
+            }
+            finally
+            {
+                MonitorExcludedController.Instance.RemoveExcludedDomain("apps.facebook.com");
+            }
+        }
+    }
+}
