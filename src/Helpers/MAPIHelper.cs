@@ -76,14 +76,14 @@ namespace GoldLimiterShared.Helpers
         public int SendMailPopup(string subject, string body)
         {
             var message = new MapiMessage() { Subject = subject, NoteText = body };
-            var files = new List<object>();
+            var files = new List<MapiFileDesc>();
             foreach (string path in m_attachments)
             {
                 files.Add(new MapiFileDesc() { Position = -1, PathName = path });
             }
-            message.Recips = ToArray(new List<object>(m_recipients), typeof(MapiRecipDesc));
+            message.Recips = ToArray(m_recipients);
             message.RecipCount = m_recipients.Count;
-            message.Files = ToArray(files, typeof(MapiFileDesc));
+            message.Files = ToArray(files);
             message.FileCount = files.Count;
             try
             {
@@ -91,18 +91,18 @@ namespace GoldLimiterShared.Helpers
             }
             finally
             {
-                Free(message.Recips, m_recipients.Count, typeof(MapiRecipDesc));
-                Free(message.Files, files.Count, typeof(MapiFileDesc));
+                Free<MapiRecipDesc>(message.Recips, m_recipients.Count);
+                Free<MapiFileDesc>(message.Files, files.Count);
             }
         }
 
-        static IntPtr ToArray(List<object> items, Type type)
+        static IntPtr ToArray<T>(List<T> items)
         {
             if (items.Count == 0)
             {
                 return IntPtr.Zero;
             }
-            int size = Marshal.SizeOf(type);
+            int size = Marshal.SizeOf(typeof(T));
             IntPtr array = Marshal.AllocHGlobal(size * items.Count);
             for (int i = 0; i < items.Count; i++)
             {
@@ -111,16 +111,16 @@ namespace GoldLimiterShared.Helpers
             return array;
         }
 
-        static void Free(IntPtr array, int count, Type type)
+        static void Free<T>(IntPtr array, int count)
         {
             if (array == IntPtr.Zero)
             {
                 return;
             }
-            int size = Marshal.SizeOf(type);
+            int size = Marshal.SizeOf(typeof(T));
             for (int i = 0; i < count; i++)
             {
-                Marshal.DestroyStructure(new IntPtr(array.ToInt64() + i * size), type);
+                Marshal.DestroyStructure(new IntPtr(array.ToInt64() + i * size), typeof(T));
             }
             Marshal.FreeHGlobal(array);
         }
