@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GoldLimiterShared.Controllers;
 using GoldLimiterShared.Helpers;
@@ -127,6 +128,38 @@ namespace GoldLimiterShared.Tests
             finally
             {
                 MonitorExcludedController.Instance.RemoveExcludedDomain("apps.facebook.com");
+            }
+        }
+
+        [Fact]
+        public void ExcludedDomainsAreKeptSortedSavedLoadedAndFiltered()
+        {
+            var excluded = new MonitorExcludedController();
+            excluded.AddExcludedDomain("  Zeta.example ");
+            excluded.AddExcludedDomain("alpha.example");
+            excluded.AddExcludedDomain("ZETA.example");
+            excluded.AddExcludedDomain("   ");
+            Assert.Equal(new[] { "alpha.example", "zeta.example" }, excluded.ExcludedRows.Select(r => r.Domain));
+            Assert.True(excluded.IsExcluded("mail.alpha.example"));
+            Assert.False(excluded.IsExcluded("beta.example"));
+            try
+            {
+                Assert.True(excluded.Save());
+                var loaded = new MonitorExcludedController();
+                Assert.Equal(excluded.LastLoadedTimestamp, loaded.LoadTimeStamp(FileHelper.MonitorExcludedAccessLocation));
+                var rows = new List<MonitorResultRow>() { new MonitorResultRow(1f) { Domain = "zeta.example" }, new MonitorResultRow(1f) { Domain = "beta.example" } };
+                Assert.Equal("beta.example", Assert.Single(loaded.FilterExcludedDomains(rows)).Domain);
+                Assert.Equal(new[] { "alpha.example", "zeta.example" }, loaded.ExcludedRows.Select(r => r.Domain));
+
+                Assert.True(loaded.RemoveExcludedDomain("ALPHA.example"));
+                Assert.False(loaded.RemoveExcludedDomain("alpha.example"));
+                loaded.AddExcludedDomain("beta.example");
+                loaded.RemoveExcludedDomain(new List<string>() { "Beta.example", "zeta.example" });
+                Assert.Empty(loaded.ExcludedRows);
+            }
+            finally
+            {
+                File.Delete(FileHelper.MonitorExcludedAccessLocation);
             }
         }
     }

@@ -1,7 +1,14 @@
 using System;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
 using GoldLimiterShared.Controllers;
 using GoldLimiterShared.Helpers;
+using GoldLimiterShared.Models;
 using GoldLimiterShared.Models.MonitorSettings;
+using GoldLimiterShared.Models.Permission;
 using Xunit;
 
 namespace GoldLimiterShared.Tests
@@ -62,6 +69,100 @@ namespace GoldLimiterShared.Tests
             Assert.Equal("Sat", TimeHelper.ToString(DayOfWeekFlag.Saturday));
             Assert.Equal("All", TimeHelper.ToString(DayOfWeekFlag.All));
             Assert.Equal("Non", TimeHelper.ToString(DayOfWeekFlag.Monday | DayOfWeekFlag.Friday));
+        }
+
+        [Fact]
+        public void CurrencyTextAndTheRegionComboBox()
+        {
+            var previous = Thread.CurrentThread.CurrentCulture;
+            // The current region is read once per process, from the culture of that moment
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("$1,234.50", CurrencyHelper.GetCurrencyText(1234.5f, "USA"));
+                Assert.Equal(string.Empty, CurrencyHelper.GetCurrencyText(1234.5f, "usa"));
+                using (var form = new Form())
+                {
+                    var comboBox = new ComboBox();
+                    form.Controls.Add(comboBox);
+                    CurrencyHelper.FillComboBox(comboBox);
+                    Assert.True(comboBox.Items.Count > 100);
+                    Assert.Equal("DEU", CurrencyHelper.GetCurrentRegionISO());
+                    Assert.Equal("DEU", comboBox.SelectedValue);
+                    comboBox.SelectedValue = "USA";
+                    Assert.Equal("United States", comboBox.Text);
+                    Assert.Equal("1.234,50 \u20ac", CurrencyHelper.GetCurrencyText(1234.5f, "DEU"));
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = previous;
+            }
+        }
+
+        [Fact]
+        public void WindowRegionLeavesOutTheKeyColour()
+        {
+            using (var bitmap = new Bitmap(4, 3))
+            {
+                using (var graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(Color.Magenta);
+                }
+                bitmap.SetPixel(1, 0, Color.Black);
+                bitmap.SetPixel(2, 0, Color.Black);
+                bitmap.SetPixel(3, 2, Color.White);
+                Region region = DrawingHelper.GetRegion(bitmap, Color.Magenta);
+                Assert.True(region.IsVisible(1, 0));
+                Assert.True(region.IsVisible(2, 0));
+                Assert.True(region.IsVisible(3, 2));
+                Assert.False(region.IsVisible(0, 0));
+                Assert.False(region.IsVisible(3, 0));
+                Assert.False(region.IsVisible(1, 1));
+            }
+        }
+
+        [Fact]
+        public void DomainLevelsKeepTwoPartEndingsAndWholeAddresses()
+        {
+            bool isIP;
+            Assert.Equal("example.com", DomainHelper.GetDomainNameOnLevel("a.b.example.com", 1, out isIP));
+            Assert.Equal("com", DomainHelper.GetDomainNameOnLevel("a.b.example.com", 0, out isIP));
+            Assert.Equal("example.co.rs", DomainHelper.GetDomainNameOnLevel("www.example.co.rs", 1, out isIP));
+            Assert.Equal("co.rs", DomainHelper.GetDomainNameOnLevel("www.example.co.rs", 0, out isIP));
+            Assert.Null(DomainHelper.GetDomainNameOnLevel("example.com", 2, out isIP));
+            Assert.Equal("localhost", DomainHelper.GetDomainNameOnLevel("localhost", 0, out isIP));
+            Assert.False(isIP);
+            Assert.Equal("192.168.1.10", DomainHelper.GetDomainNameOnLevel("192.168.1.10", 0, out isIP));
+            Assert.True(isIP);
+        }
+
+        [Fact]
+        public void AdminLoggedInFlagFollowsTheLastSetting()
+        {
+            LocalSettingsHelper.AdminCurrentlyLoggedIn(true);
+            Assert.True(LocalSettingsHelper.AdminCurrentlyLoggedIn());
+            LocalSettingsHelper.AdminCurrentlyLoggedIn(false);
+            Assert.False(LocalSettingsHelper.AdminCurrentlyLoggedIn());
+        }
+
+        [Fact]
+        public void FixedLengthStringsKeepTheFieldsAfterThemInPlace()
+        {
+            var stream = new MemoryStream();
+            DatabaseHelper.SaveString(stream, "kid", 20);
+            DatabaseHelper.SaveStringUnicode(stream, "\u017dika", 10);
+            DatabaseHelper.SaveString(stream, "end", 5);
+            Assert.Equal(45, stream.Length);
+            stream.Position = 0;
+            Assert.Equal("kid", DatabaseHelper.ReadString(stream, 20));
+            Assert.Equal("\u017dika", DatabaseHelper.ReadStringUnicode(stream, 10));
+            Assert.Equal("end", DatabaseHelper.ReadString(stream, 5));
+
+            Assert.Equal(7, DatabaseHelper.AllDatabaseCategoryTypes.Length);
+            Assert.DoesNotContain(CategoryType.Custom, DatabaseHelper.AllDatabaseCategoryTypes);
+            Assert.Equal(new[] { PermissionType.NormalLock, PermissionType.TimeLock, PermissionType.TotalLock, PermissionType.DurationLock },
+                DatabaseHelper.AllPermissionTypes);
         }
     }
 }

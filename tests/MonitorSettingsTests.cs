@@ -1,5 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using GoldLimiterShared.Controllers;
 using GoldLimiterShared.Helpers;
 using GoldLimiterShared.Models;
@@ -105,6 +108,120 @@ namespace GoldLimiterShared.Tests
             reportCopy.ReportToEmail.SmtpServer = "other";
             Assert.Equal(9, reportCopy.MonthlyReportDay);
             Assert.Equal("smtp.example.org", report.ReportToEmail.SmtpServer);
+        }
+
+        [Fact]
+        public void MonitoringRulesAndThePeriodText()
+        {
+            var previous = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                var controller = new MonitorSettingsController();
+                var settings = controller.MonitorSettings;
+                settings.MonitorDays = DayOfWeekFlag.None;
+                settings.SetDefault();
+                Assert.Equal("Mon - Fri, 9:00 AM - 5:00 PM", controller.GetTimePeriodString());
+                Assert.Equal(8 * 3600, controller.MonitoringPeriodSeconds);
+                Assert.True(controller.IsMonitoredDay(DayOfWeek.Friday));
+                Assert.False(controller.IsMonitoredDay(DayOfWeek.Sunday));
+                // Wednesday to the next Wednesday holds six working days
+                Assert.Equal(6, controller.GetDaysCountForMonitoring(new DateTime(2025, 6, 11), new DateTime(2025, 6, 18)));
+                Assert.Equal(3, controller.GetDaysCountForMonitoring(
+                    TimeHelper.GetTotalDaysUnix(new DateTime(2025, 6, 11)), TimeHelper.GetTotalDaysUnix(new DateTime(2025, 6, 15))));
+
+                long wednesday = TimeHelper.GetUnixTime(new DateTime(2025, 6, 11));
+                Assert.True(controller.ShouldBeMonitored("example.org", wednesday + 9 * 3600));
+                Assert.True(controller.ShouldBeMonitored("example.org", wednesday + 17 * 3600));
+                Assert.False(controller.ShouldBeMonitored("example.org", wednesday + 17 * 3600 + 1));
+                Assert.False(controller.ShouldBeMonitored("example.org", wednesday + 3 * 86400 + 10 * 3600));
+                settings.MonitorSiteSettings = MonitorSitesType.MonitorSpecificSites;
+                settings.SitesToMonitor.Add(new MonitorSettingsSite() { Domain = "Example.org" });
+                Assert.True(controller.ShouldBeMonitored("EXAMPLE.org", wednesday + 10 * 3600));
+                Assert.False(controller.ShouldBeMonitored("other.org", wednesday + 10 * 3600));
+
+                var texts = new[]
+                {
+                    Tuple.Create(DayOfWeekFlag.All & ~DayOfWeekFlag.Monday & ~DayOfWeekFlag.Saturday & ~DayOfWeekFlag.Sunday, "Tue - Fri"),
+                    Tuple.Create(DayOfWeekFlag.Saturday | DayOfWeekFlag.Sunday, "Sat - Sun"),
+                    Tuple.Create(DayOfWeekFlag.Sunday, "Sun"),
+                    Tuple.Create(DayOfWeekFlag.All & ~DayOfWeekFlag.Wednesday, "Mon - Tue, Thu - Sun"),
+                    Tuple.Create(DayOfWeekFlag.Monday | DayOfWeekFlag.Wednesday, "Mon, Wed"),
+                    Tuple.Create(DayOfWeekFlag.All & ~DayOfWeekFlag.Sunday, "Mon - Sat"),
+                    Tuple.Create(DayOfWeekFlag.All, "Mon - Sun"),
+                };
+                foreach (var text in texts)
+                {
+                    settings.MonitorDays = text.Item1;
+                    Assert.Equal(text.Item2 + ", 9:00 AM - 5:00 PM", controller.GetTimePeriodString());
+                }
+                settings.MonitorInterval1To = 24 * 3600;
+                Assert.Equal("<All day>", controller.GetTimePeriodForDayString());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = previous;
+            }
+        }
+
+        [Fact]
+        public void ReportsAreDueForTheDaysWeeksAndMonthsSinceTheLastOne()
+        {
+            // The daily catch-up reads the monitored days of the shared instance
+            var controller = MonitorSettingsController.Instance;
+            controller.MonitorSettings.MonitorDays = DayOfWeekFlag.None;
+            controller.MonitorSettings.SetDefault();
+            var report = controller.ReportSettings;
+            report.SetDefault();
+            var thursday = new DateTime(2025, 6, 12, 10, 0, 0);
+            long wednesday = TimeHelper.GetTotalDaysUnix(thursday) - 1;
+
+            Assert.Equal(new[] { wednesday }, controller.GetDaysForSending(thursday));
+            Assert.Empty(controller.GetDaysForSending(thursday.AddHours(-2)));
+            var week = Assert.Single(controller.GetWeeksForSending(thursday));
+            Assert.Equal(new DateTime(2025, 6, 2, 10, 0, 0), week.Start);
+            Assert.Equal(new DateTime(2025, 6, 8, 10, 0, 0), week.End);
+            var month = Assert.Single(controller.GetMonthsForSending(thursday));
+            Assert.Equal(new DateTime(2025, 5, 1, 10, 0, 0), month.Start);
+            Assert.Equal(new DateTime(2025, 5, 31, 10, 0, 0), month.End);
+            Assert.Empty(controller.GetMonthsForSending(thursday.AddHours(-2)));
+
+            // The last reports went out on Friday, April 1st and Monday, May 26th: the catch-up skips the weekend
+            report.LastDailyReportSentTime = wednesday - 5;
+            Assert.Equal(new[] { wednesday - 5, wednesday - 2, wednesday - 1, wednesday }, controller.GetDaysForSending(thursday));
+            report.LastMonthlyReportSentTime = TimeHelper.GetTotalDaysUnix(new DateTime(2025, 4, 1));
+            Assert.Equal(new[] { new DateTime(2025, 4, 1, 10, 0, 0), new DateTime(2025, 5, 1, 10, 0, 0) },
+                controller.GetMonthsForSending(thursday).Select(p => p.Start));
+            report.LastWeeklyReportSentTime = TimeHelper.GetTotalDaysUnix(new DateTime(2025, 5, 26));
+            Assert.Equal(2, controller.GetWeeksForSending(thursday).Count);
+
+            Assert.False(controller.IsReportTimeAfterMonitorTime(ReportingType.DailyReport));
+            report.WeeklyReportTime = 17 * 3600;
+            Assert.True(controller.IsReportTimeAfterMonitorTime(ReportingType.WeeklyReport));
+            report.SetDefault();
+        }
+
+        [Fact]
+        public void ProgramSettingsStartWithDefaultsAndAreLoadedBack()
+        {
+            File.Delete(FileHelper.OptionsFileLocation_GoldMonitor);
+            var controller = new ProgramSettingsController();
+            Assert.True(controller.Options.FirstRun);
+            Assert.Equal(string.Empty, controller.Options.FreeActivationSettings.Email);
+
+            controller.Options.FirstRun = false;
+            controller.Options.FreeActivationSettings.FullName = "Ann Smith";
+            controller.Options.FreeActivationSettings.Email = "ann@example.org";
+            controller.Options.FreeActivationSettings.DontShowAgain = true;
+            controller.Save();
+
+            var loaded = new ProgramSettingsController().Options;
+            Assert.False(loaded.FirstRun);
+            Assert.Equal("Ann Smith", loaded.FreeActivationSettings.FullName);
+            Assert.Equal("ann@example.org", loaded.FreeActivationSettings.Email);
+            Assert.True(loaded.FreeActivationSettings.DontShowAgain);
+            Assert.False(loaded.FreeActivationSettings.Registered);
+            File.Delete(FileHelper.OptionsFileLocation_GoldMonitor);
         }
     }
 }

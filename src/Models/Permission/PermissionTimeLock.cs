@@ -77,7 +77,7 @@ namespace GoldLimiterShared.Models.Permission
             // Get hour value right now
             int hourIndex = time.Hour * 2;
             // Add more hours if we are in second half an hour
-            int minutes = (time.Minute > 30) ? (1) : (0);
+            int minutes = (time.Minute >= 30) ? (1) : (0);
             hourIndex += minutes;
             // Now check this hour for lock
             if (currentDay[hourIndex] == 1)
