@@ -106,14 +106,12 @@ namespace GoldLimiterShared.Tests
 
                 string call = "user=user-1 | productName=Monitor | majorVersion=2 | minorVersion=1 | buildNumber=345"
                     + " | fullname=Ann Smith | company=Example Ltd | email=ann@example.org";
-                for (int i = 0; i < 50 && output.Count(l => l == call) < 3; i++)
+                Func<int> calls = () => { lock (output) { return output.Count(l => l == call); } };
+                for (int i = 0; i < 50 && calls() < 3; i++)
                 {
                     Thread.Sleep(100);
                 }
-                lock (output)
-                {
-                    Assert.Equal(3, output.Count(l => l == call));
-                }
+                Assert.Equal(3, calls());
             }
             finally
             {
