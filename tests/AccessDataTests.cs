@@ -129,6 +129,39 @@ namespace GoldLimiterShared.Tests
             {
                 MonitorExcludedController.Instance.RemoveExcludedDomain("apps.facebook.com");
             }
+
+            // A domain after its subdomain, a host without a dot, a domain with time of its own and
+            // one subdomain, and an excluded subdomain's time taken off before its level is ranked
+            var mixed = new AccessDataController();
+            string[] domains = { "www.example.com", "example.com", "intranet", "ads.example.com", "news.example.org", "blic.rs", "www.blic.rs" };
+            short[] durations = { 900, 300, 600, 3600, 1800, 400, 1000 };
+            var start = Wednesday.AddHours(9);
+            for (int i = 0; i < domains.Length; i++)
+            {
+                AddAccess(mixed, i + 1, domains[i], start, durations[i]);
+                start = start.AddSeconds(durations[i]);
+            }
+            mixed.MonitorDomainHeader.Timestamp = DateTime.Now.Ticks;
+            mixed.Save(domainFile, accessFile);
+            reports = new AccessDataController();
+            reports.Load(domainFile, accessFile);
+            Func<List<MonitorResultRow>, string> text = rows => string.Join(", ", rows.Select(r => r.Domain + " " + r.TotalSecondsSpent
+                + (r.SortedSubdomainsByUsage.Count > 0 ? " (" + string.Join(", ", r.SortedSubdomainsByUsage.Select(s => s.Domain + " " + s.TotalSecondsSpent)) + ")" : "")));
+            string unfiltered = "example.com 4800 (ads.example.com 3600, www.example.com 900), news.example.org 1800, blic.rs 1400 (www.blic.rs 1000), intranet 600";
+            Assert.Equal(unfiltered, text(reports.GetTop10Domains(Wednesday, Wednesday, 0, false)));
+            Assert.Equal(unfiltered, text(reports.GetDomainsForDay(Wednesday, 10, 0, false)));
+            MonitorExcludedController.Instance.AddExcludedDomain("ads.example.com");
+            try
+            {
+                top = reports.GetAllDomains(Wednesday, Wednesday, 0, true);
+                Assert.Equal("news.example.org 1800, blic.rs 1400 (www.blic.rs 1000), example.com 1200 (www.example.com 900), intranet 600", text(top));
+                MonitorResultsHelper.GetTotals(top, out total);
+                Assert.Equal(5000, total);
+            }
+            finally
+            {
+                MonitorExcludedController.Instance.RemoveExcludedDomain("ads.example.com");
+            }
         }
 
         [Fact]

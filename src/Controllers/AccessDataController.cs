@@ -548,7 +548,7 @@ namespace GoldLimiterShared.Controllers
                 }
             }
 
-            // Post-processing runs in a fixed order: collapse the tree at level 1, merge nodes
+            // Post-processing runs in a fixed order: collapse the tree at level 1, merge level rows
             // that have a single child, sort and cut to 10, then drop rows below the threshold.
             // Because the threshold runs after the cut, fewer than 10 rows can come back even when
             // more domains qualify.

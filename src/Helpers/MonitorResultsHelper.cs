@@ -120,7 +120,8 @@ namespace GoldLimiterShared.Helpers
         static MonitorResultRow CollapseSingleChild(MonitorResultRow parentResultRow)
         {
             MonitorResultRow result = null;
-            if (parentResultRow.SubDomains.Count == 1)
+            // Only the level rows that the tree makes, with no accesses of their own, are collapsed.
+            if (parentResultRow.SubDomains.Count == 1 && parentResultRow.AccessData.Count == 0)
             {
                 foreach (var monitorResultRow in parentResultRow.SubDomains.Values)
                 {
@@ -181,12 +182,18 @@ namespace GoldLimiterShared.Helpers
         }
 
         /// <summary>
-        /// Removes rows with no seconds spent or no days counted from the passed dictionary itself.
-        /// It sorts the rest by time spent, descending, with Domain as the tie-break, and then
-        /// repeats the whole process on each kept row's SubDomains.
+        /// Repeats the whole process on each row's SubDomains first, so the time of excluded
+        /// subdomains is taken off before this level is ranked and cut. Then it removes rows with
+        /// no seconds spent or no days counted from the passed dictionary itself and sorts the
+        /// rest by time spent, descending, with Domain as the tie-break.
         /// </summary>
         public static List<MonitorResultRow> RefineAndSortResults(Dictionary<string, MonitorResultRow> resultRows, int takeTopNumber, bool filterExcluded)
         {
+            foreach (var monitorResultRow in resultRows.Values)
+            {
+                monitorResultRow.SortedSubdomainsByUsage = RefineAndSortResults(monitorResultRow.SubDomains, takeTopNumber, filterExcluded);
+            }
+
             List<MonitorResultRow> resultsToRemove = new List<MonitorResultRow>();
             foreach (var monitorResultRow in resultRows.Values)
             {
@@ -250,32 +257,28 @@ namespace GoldLimiterShared.Helpers
                 sortedTakenElementsByUsage = sortedElementsByUsage;
             }
 
-            foreach (var monitorResultRow in sortedTakenElementsByUsage)
-            {
-                monitorResultRow.SortedSubdomainsByUsage = RefineAndSortResults(monitorResultRow.SubDomains, takeTopNumber, filterExcluded);
-            }
-
             return sortedTakenElementsByUsage;
         }
 
         /// <summary>
-        /// Keys each row by its level-0 name. An existing key passes the row down at level 1. For a
-        /// new key, the row itself is stored when hasMore is set. Otherwise a parent row with that
-        /// name and the row's HourlyBillingRate is created and the row is pushed beneath it.
+        /// Keys each row by its level-0 name. An IP address or a host without a dot is its own
+        /// level-0 name, and its row is stored at the top. Otherwise an existing key passes the row
+        /// down at level 1, and for a new key a parent row with that name and the row's
+        /// HourlyBillingRate is created and the row is pushed beneath it.
         /// </summary>
         public static void PushToHierarchyResultRow(Dictionary<string, MonitorResultRow> resultRows, MonitorResultRow resultRow)
         {
             bool hasMore;
             string topDomainName = DomainHelper.GetDomainNameOnLevel(resultRow.Domain, 0, out hasMore);
-            if (resultRows.ContainsKey(topDomainName))
+            if (resultRows.ContainsKey(topDomainName) && topDomainName != resultRow.Domain)
             {
                 PushToHierarchyResultRow(resultRows[topDomainName], resultRow, 1);
             }
             else
             {
-                if (hasMore)
+                if (topDomainName == resultRow.Domain)
                 {
-                    resultRows.Add(topDomainName, resultRow);
+                    StoreResultRow(resultRows, null, resultRow);
                 }
                 else
                 {
@@ -300,14 +303,13 @@ namespace GoldLimiterShared.Helpers
                 return;
             }
 
-            // When the level name is the full domain, the row is attached only if hasMore is false
-            // and no child has that name. Otherwise the row is not added.
+            // When the level name is the full domain, the row is attached (hasMore is only set at
+            // level 0).
             if (topDomainName == resultRow.Domain)
             {
-                if (parentResultRow.SubDomains.ContainsKey(topDomainName) == false && hasMore == false)
+                if (hasMore == false)
                 {
-                    resultRow.Parent = parentResultRow;
-                    parentResultRow.SubDomains.Add(topDomainName, resultRow); //push it
+                    StoreResultRow(parentResultRow.SubDomains, parentResultRow, resultRow); //push it
                 }
             }
             else
@@ -326,6 +328,29 @@ namespace GoldLimiterShared.Helpers
                     PushToHierarchyResultRow(subMonitorResultRow, resultRow, level + 1); // go down the hierarchy
                 }
             }
+        }
+
+        /// <summary>
+        /// Stores the row under its Domain. A level row of that name, made earlier for one of its
+        /// subdomains, gives way to it, and the row keeps that level row's subdomains, seconds and
+        /// days.
+        /// </summary>
+        static void StoreResultRow(Dictionary<string, MonitorResultRow> resultRows, MonitorResultRow parentResultRow, MonitorResultRow resultRow)
+        {
+            MonitorResultRow levelResultRow;
+            if (resultRows.TryGetValue(resultRow.Domain, out levelResultRow))
+            {
+                resultRow.SubDomains = levelResultRow.SubDomains;
+                foreach (var subResultRow in resultRow.SubDomains.Values)
+                {
+                    subResultRow.Parent = resultRow;
+                }
+                // Added before the parent is set, because the parent holds these already.
+                resultRow.AddTotalSecondsSpent(levelResultRow.TotalSecondsSpent);
+                resultRow.TotalDaysCounted = levelResultRow.TotalDaysCounted;
+            }
+            resultRow.Parent = parentResultRow;
+            resultRows[resultRow.Domain] = resultRow;
         }
     }
 }
