@@ -39,6 +39,10 @@ namespace GoldLimiterShared.Tests
             Assert.True(reloaded.ResetAdminPassword(" dune "));
             Assert.False(reloaded.AdminRegistered());
             Assert.False(new MonitorSettingsController().AdminRegistered());
+
+            // Register trims the password as Login does
+            reloaded.Register("Tulip24 ", SecretQuestion.FavoriteBook, "Dune");
+            Assert.True(reloaded.Login("HW-1", "Tulip24 "));
         }
 
         [Fact]
@@ -198,6 +202,17 @@ namespace GoldLimiterShared.Tests
             Assert.False(controller.IsReportTimeAfterMonitorTime(ReportingType.DailyReport));
             report.WeeklyReportTime = 17 * 3600;
             Assert.True(controller.IsReportTimeAfterMonitorTime(ReportingType.WeeklyReport));
+
+            // A month lacking the report day has it on its last day
+            report.MonthlyReportDay = 30;
+            report.MonthlyReportTime = 8 * 3600;
+            report.LastMonthlyReportSentTime = TimeHelper.GetTotalDaysUnix(new DateTime(2024, 1, 30));
+            month = Assert.Single(controller.GetMonthsForSending(new DateTime(2024, 2, 29, 9, 0, 0)));
+            Assert.Equal(new[] { new DateTime(2024, 1, 30, 9, 0, 0), new DateTime(2024, 2, 28, 9, 0, 0) }, new[] { month.Start, month.End });
+            report.MonthlyReportDay = 31;
+            report.LastMonthlyReportSentTime = TimeHelper.GetTotalDaysUnix(new DateTime(2025, 3, 31));
+            month = Assert.Single(controller.GetMonthsForSending(new DateTime(2025, 5, 10, 9, 0, 0)));
+            Assert.Equal(new[] { new DateTime(2025, 3, 31, 9, 0, 0), new DateTime(2025, 4, 29, 9, 0, 0) }, new[] { month.Start, month.End });
             report.SetDefault();
         }
 

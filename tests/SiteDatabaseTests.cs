@@ -20,7 +20,9 @@ namespace GoldLimiterShared.Tests
             gambling.SiteData.Add(site);
             var games = new DatabaseCategoryData(gambling, true) { CategoryId = (int)CategoryType.Games, CategoryName = "Games" };
             games.SiteData[0].IPAddresses.Add("192.0.2.11");
-            Assert.Same(gambling.SiteData, new DatabaseCategoryData(gambling, false).SiteData);
+            var shallow = new DatabaseCategoryData(gambling, false);
+            Assert.Same(gambling.SiteData, shallow.SiteData);
+            Assert.Same(gambling.BannedWords, shallow.BannedWords);
             database.Categories.Clear();
             database.Categories.Add(gambling);
             database.Categories.Add(games);

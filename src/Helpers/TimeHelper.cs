@@ -67,14 +67,12 @@ namespace GoldLimiterShared.Helpers
         /// <summary>
         /// Find the previous day of the month, with a given date
         /// Returns the given date itself if it is already on that day of the month
+        /// A month lacking that day uses its last day
         /// </summary>
         public static DateTime FindPreviousDayOfMonth(int dayOfMonth, DateTime time)
         {
             DateTime searchDate = time;
-            // Steps back until Day matches, so a month lacking that day is skipped whole: asking
-            // for 31 from the 10th of a month after a 30-day month walks past it to the 31st of
-            // the month before.
-            while (searchDate.Day != dayOfMonth)
+            while (searchDate.Day != Math.Min(dayOfMonth, DateTime.DaysInMonth(searchDate.Year, searchDate.Month)))
             {
                 searchDate = searchDate.AddDays(-1);
             }

@@ -32,8 +32,8 @@ namespace GoldLimiterShared.Models
         }
 
         /// <summary>
-        /// With deepCopy false, the copy shares the original's site list instance, so adding or
-        /// removing sites through either object shows in both.
+        /// With deepCopy false, the copy shares the original's site and banned-word list instances,
+        /// so adding or removing sites or words through either object shows in both.
         /// </summary>
         public DatabaseCategoryData(DatabaseCategoryData original, bool deepCopy)
         {
@@ -41,6 +41,7 @@ namespace GoldLimiterShared.Models
             m_categoryId = original.CategoryId;
             m_categoryName = original.m_categoryName;
             m_siteData = original.m_siteData;
+            m_bannedWords = original.m_bannedWords;
             if (deepCopy)
             {
                 m_bannedWords = new List<BannedWord>();
