@@ -47,8 +47,7 @@ namespace GoldLimiterShared.Example
                 var days = writer.DomainRows[id].DailyAccessData;
                 if (!days.ContainsKey(day))
                     days.Add(day, new DailyAccessData(day));
-                long utc = TimeHelper.ConvertLocalTimeToUnixUTC(TimeHelper.GetUnixTime(time));
-                days[day].MonitorAccessRows.Add(writer.GetNewMonitorAccessRow(id, utc, (short)(visit.Item4 * 60)));
+                days[day].MonitorAccessRows.Add(writer.GetNewMonitorAccessRow(id, TimeHelper.GetUnixTime(time), (short)(visit.Item4 * 60)));
             }
             writer.MonitorDomainHeader.Timestamp = DateTime.Now.Ticks;
             writer.Save(FileHelper.MonitorDomainLocation, FileHelper.MonitorAccessLocation);

@@ -18,7 +18,7 @@ namespace GoldLimiterShared.Tests
         static readonly DateTime Wednesday = new DateTime(2025, 6, 11);
 
         /// <summary>
-        /// Adds one access at a local time, stored in UTC as the engine writes it
+        /// Adds one access at a local time, as a load leaves it; Save writes it in UTC as the engine does
         /// </summary>
         internal static void AddAccess(AccessDataController controller, int id, string domain, DateTime localTime, short duration)
         {
@@ -34,45 +34,78 @@ namespace GoldLimiterShared.Tests
             {
                 daily.Add(day, new DailyAccessData(day));
             }
-            long utc = TimeHelper.ConvertLocalTimeToUnixUTC(TimeHelper.GetUnixTime(localTime));
-            daily[day].MonitorAccessRows.Add(controller.GetNewMonitorAccessRow(id, utc, duration));
+            daily[day].MonitorAccessRows.Add(controller.GetNewMonitorAccessRow(id, TimeHelper.GetUnixTime(localTime), duration));
+        }
+
+        /// <summary>
+        /// Runs a test with the local time zone set to the given one
+        /// </summary>
+        static void InTimeZone(string zone, Action test)
+        {
+            string previous = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", previous);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         [Fact]
         public void MonitorLogsAreWrittenAndLoadedBackOnlyWhenTheTimestampChanges()
         {
-            var writer = new AccessDataController();
-            AddAccess(writer, 1, "www.example.org", Wednesday.AddHours(10), 60);
-            AddAccess(writer, 1, "www.example.org", Wednesday.AddHours(11), 40);
-            AddAccess(writer, 1, "www.example.org", Wednesday.AddDays(1).AddHours(10), 30);
-            AddAccess(writer, 2, "news.example.com", Wednesday.AddDays(2).AddHours(10), 45);
-            writer.MonitorDomainHeader.Timestamp = 500;
-            writer.Save(FileHelper.MonitorDomainLocation, FileHelper.MonitorAccessLocation);
+            // Away from UTC, where a time converted twice or not at all shows
+            InTimeZone("Asia/Tokyo", () =>
+            {
+                var writer = new AccessDataController();
+                AddAccess(writer, 1, "www.example.org", Wednesday.AddHours(10), 60);
+                AddAccess(writer, 1, "www.example.org", Wednesday.AddHours(11), 40);
+                AddAccess(writer, 1, "www.example.org", Wednesday.AddDays(1).AddHours(10), 30);
+                AddAccess(writer, 2, "news.example.com", Wednesday.AddDays(2).AddHours(10), 45);
+                writer.MonitorDomainHeader.Timestamp = 500;
+                writer.Save(FileHelper.MonitorDomainLocation, FileHelper.MonitorAccessLocation);
 
-            var reader = new AccessDataController();
-            Assert.Equal(-1, reader.LoadTimeStamp(FileHelper.MonitorDomainLocation + ".missing"));
-            Assert.Equal(500, reader.LoadTimeStamp(FileHelper.MonitorDomainLocation));
-            reader.Load();
-            Assert.True(reader.DataLoaded);
-            Assert.Equal("news.example.com", reader.DomainRows[2].Domain);
-            var days = reader.DomainRows[1].DailyAccessData;
-            Assert.Equal(2, days.Count);
-            Assert.Equal(100, days[TimeHelper.GetTotalDaysUnix(Wednesday)].TotalTimeInSeconds);
-            Assert.Equal(TimeHelper.GetUnixTime(Wednesday.AddHours(11)),
-                days[TimeHelper.GetTotalDaysUnix(Wednesday)].MonitorAccessRows[1].AccessTime);
-            Assert.Equal(Wednesday, reader.AllPeriodStartingDate);
-            Assert.Equal(Wednesday.AddDays(2), reader.AllPeriodEndingDate);
+                var reader = new AccessDataController();
+                Assert.Equal(-1, reader.LoadTimeStamp(FileHelper.MonitorDomainLocation + ".missing"));
+                Assert.Equal(500, reader.LoadTimeStamp(FileHelper.MonitorDomainLocation));
+                reader.Load();
+                Assert.True(reader.DataLoaded);
+                Assert.Equal("news.example.com", reader.DomainRows[2].Domain);
+                var days = reader.DomainRows[1].DailyAccessData;
+                Assert.Equal(2, days.Count);
+                Assert.Equal(100, days[TimeHelper.GetTotalDaysUnix(Wednesday)].TotalTimeInSeconds);
+                Assert.Equal(TimeHelper.GetUnixTime(Wednesday.AddHours(11)),
+                    days[TimeHelper.GetTotalDaysUnix(Wednesday)].MonitorAccessRows[1].AccessTime);
+                Assert.Equal(Wednesday, reader.AllPeriodStartingDate);
+                Assert.Equal(Wednesday.AddDays(2), reader.AllPeriodEndingDate);
 
-            reader.Clear();
-            reader.Load();
-            Assert.False(reader.DataLoaded);
-            Assert.Empty(reader.DomainRows);
+                reader.Clear();
+                reader.Load();
+                Assert.False(reader.DataLoaded);
+                Assert.Empty(reader.DomainRows);
 
-            writer.MonitorDomainHeader.Timestamp = 600;
-            writer.Save(FileHelper.MonitorDomainLocation, FileHelper.MonitorAccessLocation);
-            reader.Load();
-            Assert.True(reader.DataLoaded);
-            Assert.Equal(2, reader.DomainRows.Count);
+                writer.MonitorDomainHeader.Timestamp = 600;
+                writer.Save(FileHelper.MonitorDomainLocation, FileHelper.MonitorAccessLocation);
+                reader.Load();
+                Assert.True(reader.DataLoaded);
+                Assert.Equal(2, reader.DomainRows.Count);
+
+                // Loaded logs saved again, shorter, load back with the same times and no old rows
+                reader.DomainRows[1].DailyAccessData.Remove(TimeHelper.GetTotalDaysUnix(Wednesday.AddDays(1)));
+                reader.MonitorDomainHeader.Timestamp = 700;
+                reader.Save(FileHelper.MonitorDomainLocation, FileHelper.MonitorAccessLocation);
+                var again = new AccessDataController();
+                again.Load();
+                Assert.Equal(TimeHelper.GetUnixTime(Wednesday.AddHours(11)),
+                    again.DomainRows[1].DailyAccessData[TimeHelper.GetTotalDaysUnix(Wednesday)].MonitorAccessRows[1].AccessTime);
+                Assert.Single(again.DomainRows[1].DailyAccessData);
+                Assert.Single(Assert.Single(again.DomainRows[2].DailyAccessData.Values).MonitorAccessRows);
+            });
         }
 
         [Fact]
@@ -187,6 +220,8 @@ namespace GoldLimiterShared.Tests
                 Assert.True(loaded.RemoveExcludedDomain("ALPHA.example"));
                 Assert.False(loaded.RemoveExcludedDomain("alpha.example"));
                 loaded.AddExcludedDomain("beta.example");
+                // An unsaved change stands until the file changes
+                Assert.Empty(loaded.FilterExcludedDomains(rows));
                 loaded.RemoveExcludedDomain(new List<string>() { "Beta.example", "zeta.example" });
                 Assert.Empty(loaded.ExcludedRows);
             }

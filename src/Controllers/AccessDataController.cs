@@ -412,41 +412,46 @@ namespace GoldLimiterShared.Controllers
 
         void SaveMonitorAccess(string accessFileName)
         {
-            var fileStream = File.OpenWrite(accessFileName);
-            m_monitorAccessHeader.Save(fileStream);
-            // Access rows are written grouped by domain and then by day, in dictionary order, not
-            // in the order they were read.
-            foreach (var domain in m_loadedDomainRows.Values)
+            using (var fileStream = FileHelper.OpenFileToWrite(accessFileName))
             {
-                foreach (var access in domain.DailyAccessData.Values)
+                m_monitorAccessHeader.Save(fileStream);
+                // Access rows are written grouped by domain and then by day, in dictionary order, not
+                // in the order they were read.
+                foreach (var domain in m_loadedDomainRows.Values)
                 {
-                    foreach (var row in access.MonitorAccessRows)
+                    foreach (var access in domain.DailyAccessData.Values)
                     {
-                        row.Save(fileStream);
+                        foreach (var row in access.MonitorAccessRows)
+                        {
+                            // Rows hold local time, as LoadMonitorAccess leaves them; the file holds UTC.
+                            long utcTime = TimeHelper.ConvertLocalTimeToUnixUTC(row.AccessTime);
+                            GetNewMonitorAccessRow(row.DomainId, utcTime, row.Duration).Save(fileStream);
+                        }
                     }
                 }
             }
-            fileStream.Close();
         }
 
         void SaveMonitorDomain(string domainFileName)
         {
             // Only rows in m_loadedDomainRows are written after the header. Tree placeholders
             // exist only in m_domainRowsHierarchy and are never saved.
-            var fileStream = FileHelper.OpenFileToWrite(domainFileName);
-            m_monitorDomainHeader.Save(fileStream);
-            foreach (var domainRow in m_loadedDomainRows.Values)
+            using (var fileStream = FileHelper.OpenFileToWrite(domainFileName))
             {
-                domainRow.Save(fileStream);
+                m_monitorDomainHeader.Save(fileStream);
+                foreach (var domainRow in m_loadedDomainRows.Values)
+                {
+                    domainRow.Save(fileStream);
+                }
             }
-            fileStream.Close();
         }
 
         bool LoadMonitorDomain(string domainFileName)
         {
+            FileStream fileStream = null;
             try
             {
-                FileStream fileStream = FileHelper.OpenFileToRead(domainFileName);
+                fileStream = FileHelper.OpenFileToRead(domainFileName);
                 m_monitorDomainHeader.Load(fileStream);
 
                 try
@@ -471,7 +476,6 @@ namespace GoldLimiterShared.Controllers
                 {
 
                 }
-                fileStream.Close();
                 return true;
             }
             catch (System.Exception ex)
@@ -480,6 +484,13 @@ namespace GoldLimiterShared.Controllers
                 // remain in m_loadedDomainRows.
                 Logger.LogException(ex);
                 return false;
+            }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
             }
         }
 
@@ -715,9 +726,10 @@ namespace GoldLimiterShared.Controllers
         /// </summary>
         bool LoadMonitorAccess(string accessFileName)
         {
+            FileStream fileStream = null;
             try
             {
-                FileStream fileStream = File.OpenRead(accessFileName);
+                fileStream = File.OpenRead(accessFileName);
                 m_monitorAccessHeader.Load(fileStream);
 
                 try
@@ -774,13 +786,19 @@ namespace GoldLimiterShared.Controllers
 
                 // Reaching this line means the loop ended at the end of the file. Any other
                 // exception skips it and goes to the handler below, which returns false.
-                fileStream.Close();
                 return true;
             }
             catch(System.Exception ex)
             {
                 Logger.LogException(ex);
                 return false;
+            }
+            finally
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
             }
         }
         

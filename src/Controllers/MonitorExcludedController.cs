@@ -172,9 +172,11 @@ namespace GoldLimiterShared.Controllers
 		/// <returns>TRUE if it is excluded, FALSE otherwise</returns>
 		public bool IsExcluded(string domain)
 		{
+			string lowerDomain = domain.ToLower();
 			foreach (MonitorExcludedRow row in m_excludedRows)
 			{
-				if (domain.Contains(row.Domain))
+				// The domain itself or any of its subdomains
+				if (lowerDomain == row.Domain.ToLower() || lowerDomain.EndsWith("." + row.Domain.ToLower()))
 				{
 					return true;
 				}
@@ -208,7 +210,6 @@ namespace GoldLimiterShared.Controllers
 				{
 					row.Save(stream);
 				}
-				stream.Close();
 				return true;
 			}
 			catch (Exception ex)
@@ -216,7 +217,13 @@ namespace GoldLimiterShared.Controllers
 				Logger.LogException(ex);
 				return false;
 			}
-
+			finally
+			{
+				if (stream != null)
+				{
+					stream.Close();
+				}
+			}
 		}
 
 		/// <summary>
@@ -289,6 +296,7 @@ namespace GoldLimiterShared.Controllers
 							m_excludedRows.Add(row);
 						}
 						m_excludedRows.Sort((a,b)=>a.Domain.CompareTo(b.Domain));
+						m_lastLoadedTimestamp = timeStamp;
 					}
 					catch (FileNotFoundException)
 					{
