@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using GoldLimiterShared.Controllers;
 using GoldLimiterShared.Helpers;
@@ -46,6 +47,8 @@ namespace GoldLimiterShared.Tests
             Assert.Equal(new[] { "192.0.2.10" }, database.Categories[0].SiteData[0].IPAddresses);
             Assert.Equal("video poker", Assert.Single(database.KeywordExceptions.SingleKeywordExceptions["poker"].KeywordExceptions).Value);
             Assert.InRange(database.LoadTimeStamp(), before, DateTime.Now.Ticks);
+            // Neither the load nor the timestamp keeps the file open
+            File.Open(FileHelper.SitesDatabaseLocation, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 
             database.LoadDatabase(FileHelper.SitesDatabaseLocation + ".missing");
             Assert.Equal(2, database.Categories.Count);

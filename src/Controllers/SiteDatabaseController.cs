@@ -185,14 +185,13 @@ namespace GoldLimiterShared.Controllers
 
         public void LoadDatabase(String fileName)
         {
+            var categories = m_categories;
             try
             {
                 LoadHeader(fileName);
                 LoadCategoryIndex();
                 LoadCategories();
                 LoadKeywordExceptions();
-
-                CloseFileStream();
             }
             catch (FileNotFoundException)
             {
@@ -201,6 +200,11 @@ namespace GoldLimiterShared.Controllers
             catch (EndOfStreamException)
             {
                 // File hasn't been initialized or creates another error, just keep the default one
+                m_categories = categories;
+            }
+            finally
+            {
+                CloseFileStream();
             }
         }
 
@@ -211,8 +215,15 @@ namespace GoldLimiterShared.Controllers
 
         public long LoadTimeStamp()
         {
-            LoadHeader(FileHelper.SitesDatabaseLocation);
-            return m_header.Timestamp;
+            try
+            {
+                LoadHeader(FileHelper.SitesDatabaseLocation);
+                return m_header.Timestamp;
+            }
+            finally
+            {
+                CloseFileStream();
+            }
         }
 
     }
