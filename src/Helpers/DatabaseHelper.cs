@@ -75,7 +75,7 @@ namespace GoldLimiterShared.Helpers
         {
             byte[] bytes = new byte[stringLength];
             // Get bytes for string
-            System.Text.Encoding.ASCII.GetBytes(value, 0, value.Length, bytes, 0);
+            System.Text.Encoding.ASCII.GetBytes(value, 0, Math.Min(value.Length, stringLength), bytes, 0);
             // Write bytes
             stream.Write(bytes, 0, stringLength);
         }
@@ -90,7 +90,7 @@ namespace GoldLimiterShared.Helpers
         {
             byte[] bytes = new byte[stringLength * 2];
             // Get bytes for string
-            System.Text.Encoding.Unicode.GetBytes(value, 0, value.Length, bytes, 0);
+            System.Text.Encoding.Unicode.GetBytes(value, 0, Math.Min(value.Length, stringLength), bytes, 0);
             // Write bytes
             stream.Write(bytes, 0, bytes.Length);
         }

@@ -23,7 +23,7 @@ namespace GoldLimiterShared.Helpers
                 passwordPolicyInfo = PasswordPolicyInfo.PasswordEmpty;
             }
             // Check for password length
-            if (password.Length < MinPasswordLength)
+            else if (password.Length < MinPasswordLength)
             {
                 passwordPolicyInfo = PasswordPolicyInfo.PasswordShort;
             }

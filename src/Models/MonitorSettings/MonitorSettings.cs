@@ -82,10 +82,12 @@ namespace GoldLimiterShared.Models.MonitorSettings
 
             MonitorInterval1From = SecondsInHour * 9;
             MonitorInterval1To = SecondsInHour * 17;
+            MonitorInterval2From = 0;
+            MonitorInterval2To = 0;
 
             MonitorSiteSettings = MonitorSitesType.MonitorAllSites;
             {
-                MonitorDays |= DayOfWeekFlag.Monday;
+                MonitorDays = DayOfWeekFlag.Monday;
                 MonitorDays |= DayOfWeekFlag.Tuesday;
                 MonitorDays |= DayOfWeekFlag.Wednesday;
                 MonitorDays |= DayOfWeekFlag.Thursday;
