@@ -79,7 +79,7 @@ namespace GoldLimiterShared.Controllers
         /// Source names for PrepareTestData. A name's index in this list becomes its domain id, so
         /// the same name always gets the same id.
         /// </summary>
-        readonly List<string> m_testDomainCount = new List<string>(new string[]
+        readonly List<string> m_testDomainNames = new List<string>(new string[]
             {
                 "www.facebook.com",
                 "channel.124.facebook.com",
@@ -145,21 +145,21 @@ namespace GoldLimiterShared.Controllers
 
         /// <summary>
         /// Places a loaded domain under its level-0 name. If a node for that name exists, the
-        /// domain is pushed further down from it. Otherwise, when DomainHelper reports the level as
-        /// full, the domain itself becomes the top-level node. If not, a placeholder node is
+        /// domain is pushed further down from it. Otherwise, when DomainHelper reports an IP address,
+        /// the domain itself becomes the top-level node. If not, a placeholder node is
         /// created and the domain is pushed below it starting at level 1.
         /// </summary>
         void PushToHierarchyDomainRow(MonitorDomainRow domain)
         {
-            bool isLevelFull;
-            var name = DomainHelper.GetDomainNameOnLevel(domain.Domain, 0, out isLevelFull);
+            bool isDomainIP;
+            var name = DomainHelper.GetDomainNameOnLevel(domain.Domain, 0, out isDomainIP);
             if (m_domainRowsHierarchy.ContainsKey(name))
             {
                 PushToHierarchyDomainRow(m_domainRowsHierarchy[name], domain, 1);
             }
             else
             {
-                if (isLevelFull)
+                if (isDomainIP)
                 {
                     m_domainRowsHierarchy.Add(name, domain);
                 }
@@ -187,8 +187,8 @@ namespace GoldLimiterShared.Controllers
         /// </summary>
         void PushToHierarchyDomainRow(MonitorDomainRow parentDomain, MonitorDomainRow domain, int level)
         {
-            bool isLevelFull;
-            var name = DomainHelper.GetDomainNameOnLevel(domain.Domain, level, out isLevelFull);
+            bool isDomainIP;
+            var name = DomainHelper.GetDomainNameOnLevel(domain.Domain, level, out isDomainIP);
             if (name == null)
             {
                 return;
@@ -197,9 +197,9 @@ namespace GoldLimiterShared.Controllers
             if (name == domain.Domain)
             {
                 // The real row is attached only if no node of that name is already there and the
-                // level is not full. If a placeholder with that name was created earlier, it
+                // domain is not an IP address. If a placeholder with that name was created earlier, it
                 // stays, and the real row is left out of the tree.
-                if (!parentDomain.SubDomains.ContainsKey(name) && !isLevelFull)
+                if (!parentDomain.SubDomains.ContainsKey(name) && !isDomainIP)
                 {
                     domain.Parent = parentDomain;
                     parentDomain.SubDomains.Add(domain.Domain, domain);
@@ -259,8 +259,8 @@ namespace GoldLimiterShared.Controllers
             {
                 for (int j = 0; j < domainsPerInterval; j++)
                 {
-                    int randomDomain = rand.Next(0, m_testDomainCount.Count);
-                    var domain = m_testDomainCount[randomDomain];
+                    int randomDomain = rand.Next(0, m_testDomainNames.Count);
+                    var domain = m_testDomainNames[randomDomain];
                     // Day number of the step, used as the key that groups accesses by day just as
                     // LoadMonitorAccess does.
                     long daysUnix = TimeHelper.GetTotalDaysUnix(currentTime);

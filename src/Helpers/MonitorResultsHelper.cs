@@ -103,9 +103,9 @@ namespace GoldLimiterShared.Helpers
             long totalTime = 0;
             long lastEnd = 0;
 
-            List<MonitorAccessRow> accesRows = ExtractAndSortAccessData(monitorResultRows);
+            List<MonitorAccessRow> accessRows = ExtractAndSortAccessData(monitorResultRows);
 
-            foreach (var monitorAccessRow in accesRows)
+            foreach (var monitorAccessRow in accessRows)
             {
                 if (monitorAccessRow.AccessTime + monitorAccessRow.Duration > lastEnd)
                 {
@@ -268,8 +268,8 @@ namespace GoldLimiterShared.Helpers
         /// </summary>
         public static void PushToHierarchyResultRow(Dictionary<string, MonitorResultRow> resultRows, MonitorResultRow resultRow)
         {
-            bool hasMore;
-            string topDomainName = DomainHelper.GetDomainNameOnLevel(resultRow.Domain, 0, out hasMore);
+            bool isDomainIP;
+            string topDomainName = DomainHelper.GetDomainNameOnLevel(resultRow.Domain, 0, out isDomainIP);
             if (resultRows.ContainsKey(topDomainName) && topDomainName != resultRow.Domain)
             {
                 PushToHierarchyResultRow(resultRows[topDomainName], resultRow, 1);
@@ -295,19 +295,19 @@ namespace GoldLimiterShared.Helpers
 
         public static void PushToHierarchyResultRow(MonitorResultRow parentResultRow, MonitorResultRow resultRow, int level)
         {
-            bool hasMore;
-            string topDomainName = DomainHelper.GetDomainNameOnLevel(resultRow.Domain, level, out hasMore);
+            bool isDomainIP;
+            string topDomainName = DomainHelper.GetDomainNameOnLevel(resultRow.Domain, level, out isDomainIP);
             //we went over the domain levels, should not be useful, but don't break.
             if (topDomainName == null)
             {
                 return;
             }
 
-            // When the level name is the full domain, the row is attached (hasMore is only set at
-            // level 0).
+            // When the level name is the full domain, the row is attached (isDomainIP is only set
+            // at level 0).
             if (topDomainName == resultRow.Domain)
             {
-                if (hasMore == false)
+                if (isDomainIP == false)
                 {
                     StoreResultRow(parentResultRow.SubDomains, parentResultRow, resultRow); //push it
                 }

@@ -161,9 +161,9 @@ namespace GoldLimiterShared.Models
 
             m_categoryName = DatabaseHelper.ReadString(stream, 50);
 
-            var bannedWords = reader.ReadInt32();
+            var bannedWordsCount = reader.ReadInt32();
             m_bannedWords = new List<BannedWord>();
-            for (int i = 0; i < bannedWords; i++)
+            for (int i = 0; i < bannedWordsCount; i++)
             {
                 var word = new BannedWord();
                 word.Load(stream);

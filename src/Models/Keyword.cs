@@ -60,9 +60,9 @@ namespace GoldLimiterShared.Models
             int keywordsCount = reader.ReadInt32();
             for (int i = 0; i < keywordsCount; i++)
             {
-                KeywordException site = new KeywordException();
-                site.Load(stream);
-                m_keywordExceptions.Add(site);
+                KeywordException keywordException = new KeywordException();
+                keywordException.Load(stream);
+                m_keywordExceptions.Add(keywordException);
             }
         }
 
@@ -73,9 +73,9 @@ namespace GoldLimiterShared.Models
             // Write the Category
             DatabaseHelper.SaveString(stream, Keyword, KEYWORD_LENGTH);
             writer.Write(m_keywordExceptions.Count);
-            foreach (KeywordException site in m_keywordExceptions)
+            foreach (KeywordException keywordException in m_keywordExceptions)
             {
-                site.Save(stream);
+                keywordException.Save(stream);
             }
         }
     }
