@@ -764,7 +764,7 @@ namespace GoldLimiterShared.Controllers
                                 // The running total is kept next to the row list, so a day's time
                                 // can be read without summing its rows again.
                                 m_loadedDomainRows[row.DomainId].DailyAccessData[utDays].TotalTimeInSeconds +=
-                                    (int)row.Duration;
+                                    row.Duration;
                                 m_loadedDomainRows[row.DomainId].DailyAccessData[utDays].MonitorAccessRows.Add(row);
                             }
                             else

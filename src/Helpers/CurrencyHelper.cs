@@ -72,7 +72,7 @@ namespace GoldLimiterShared.Helpers
                 CultureInfo culture = m_bindRegionToCulture[m_regions[threeLetterISORegion]];
                 // Uses the currency symbol, decimals and separators of the one culture bound to
                 // the region: under en-US conventions 1234.5 renders as $1,234.50.
-                return String.Format("{0}", ammount.ToString("C", culture));
+                return ammount.ToString("C", culture);
             }
             else
             {

@@ -73,7 +73,7 @@ namespace GoldLimiterShared.Helpers
             if (emailSettings.SmtpServerPort != DefaultSmtpPort)
             {
                 // custom port
-                client = new System.Net.Mail.SmtpClient(emailSettings.SmtpServer, (int)emailSettings.SmtpServerPort);
+                client = new System.Net.Mail.SmtpClient(emailSettings.SmtpServer, emailSettings.SmtpServerPort);
             }
             else
             {

@@ -94,9 +94,7 @@ namespace GoldLimiterShared.Helpers
         /// </summary>
         public static DateTime GetDateTimeFromUnixDays(Int64 days)
         {
-            DateTime time = new DateTime(1970, 1, 1);
-            time = time.AddDays(days);
-            return time;
+            return new DateTime(1970, 1, 1).AddDays(days);
         }
 
         /// <summary>
@@ -104,9 +102,7 @@ namespace GoldLimiterShared.Helpers
         /// </summary>
         public static DateTime GetDateTimeFromUnixTime(Int64 time)
         {
-            DateTime dt = new DateTime(1970, 1, 1);
-            dt = dt.AddSeconds(time);
-            return dt;
+            return new DateTime(1970, 1, 1).AddSeconds(time);
         }
 
         /// <summary>

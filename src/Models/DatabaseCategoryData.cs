@@ -96,8 +96,7 @@ namespace GoldLimiterShared.Models
             // The entry is 16 bytes: a zero integer, the id and the 8-byte body offset. LoadIndex
             // reads the same three values in the same order.
             var writer = new BinaryWriter(stream);
-            var unix = (int)0;
-            writer.Write(unix);
+            writer.Write(0);
             writer.Write(m_categoryId);
             writer.Write(m_categoryOffset);
         }
@@ -114,8 +113,7 @@ namespace GoldLimiterShared.Models
             var writer = new BinaryWriter(stream);
 
             // Load reads this placeholder integer and ignores it.
-            var unix = (int)0;
-            writer.Write(unix);
+            writer.Write(0);
 
             writer.Write(m_categoryId);
 
@@ -143,7 +141,7 @@ namespace GoldLimiterShared.Models
             // Fields are read in exactly the order SaveIndex wrote them: the zero integer, the id,
             // then the offset.
             var reader = new BinaryReader(stream);
-            var unix = reader.ReadInt32();
+            reader.ReadInt32();
             m_categoryId = reader.ReadInt32();
             m_categoryOffset = reader.ReadInt64();
         }
@@ -156,7 +154,7 @@ namespace GoldLimiterShared.Models
             var reader = new BinaryReader(stream);
 
             // The body repeats the category id, and this value replaces the one LoadIndex read.
-            var unix = reader.ReadInt32();
+            reader.ReadInt32();
             m_categoryId = reader.ReadInt32();
 
             m_categoryName = DatabaseHelper.ReadString(stream, 50);

@@ -48,8 +48,7 @@ namespace GoldLimiterShared.Models
             writer.Write(m_categoriesCount);
             // The trailing integer is always written as zero. Load reads it back and throws it
             // away, so it only takes up its 4 bytes.
-            var unixTime = (int)0;
-            writer.Write(unixTime);
+            writer.Write(0);
         }
 
         internal void Load(Stream stream)
@@ -58,7 +57,7 @@ namespace GoldLimiterShared.Models
             m_timestamp = reader.ReadInt64();
             m_version = reader.ReadInt32();
             m_categoriesCount = reader.ReadInt32();
-            var unixTime = reader.ReadInt32();
+            reader.ReadInt32();
         }
     }
 }

@@ -64,7 +64,7 @@ namespace GoldLimiterShared.Models
         {
             var reader = new BinaryReader(stream);
             // The placeholder integer written first by Save is read and ignored.
-            var unix = reader.ReadInt32();
+            reader.ReadInt32();
 
             m_url = DatabaseHelper.ReadString(stream, 50);
 
@@ -88,8 +88,7 @@ namespace GoldLimiterShared.Models
         internal void Save(Stream stream)
         {
             var writer = new BinaryWriter(stream);
-            var unix = (int)0;
-            writer.Write(unix);
+            writer.Write(0);
 
             DatabaseHelper.SaveString(stream, m_url, 50);
 

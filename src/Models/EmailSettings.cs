@@ -75,8 +75,8 @@ namespace GoldLimiterShared.Models
         {
             SmtpServerPort = 25;
 
-            SmtpRequiresAuthentication = false;;
-            UsesSsl = false; ;
+            SmtpRequiresAuthentication = false;
+            UsesSsl = false;
 
             Email = String.Empty;
             Email2 = String.Empty;
@@ -98,7 +98,7 @@ namespace GoldLimiterShared.Models
             DatabaseHelper.SaveString(stream, Email, EmailLength);
             DatabaseHelper.SaveString(stream, Email2, EmailLength);
             DatabaseHelper.SaveString(stream, SmtpServer, ServerNameLength);
-            writer.Write((Int16)SmtpServerPort);
+            writer.Write(SmtpServerPort);
             writer.Write((Int16)(SmtpRequiresAuthentication ? 1 : 0));
             DatabaseHelper.SaveString(stream, Username, UsernameLength);
             DatabaseHelper.SaveString(stream, Password, PasswordLength);
@@ -114,11 +114,11 @@ namespace GoldLimiterShared.Models
             Email = DatabaseHelper.ReadString(stream, EmailLength);
             Email2 = DatabaseHelper.ReadString(stream, EmailLength);
             SmtpServer = DatabaseHelper.ReadString(stream, ServerNameLength);
-            SmtpServerPort = (Int16)reader.ReadInt16();
-            SmtpRequiresAuthentication = ((Int16)reader.ReadInt16()) == 1;
+            SmtpServerPort = reader.ReadInt16();
+            SmtpRequiresAuthentication = reader.ReadInt16() == 1;
             Username = DatabaseHelper.ReadString(stream, UsernameLength);
             Password = DatabaseHelper.ReadString(stream, PasswordLength);
-            UsesSsl = ((Int16)reader.ReadInt16()) == 1;
+            UsesSsl = reader.ReadInt16() == 1;
         }
     }
 }

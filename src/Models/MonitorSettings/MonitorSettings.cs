@@ -130,8 +130,7 @@ namespace GoldLimiterShared.Models.MonitorSettings
             // To save the lengths
             BinaryWriter writer = new BinaryWriter(stream);
 
-            short value = (short)MonitorDays;
-            writer.Write(value);
+            writer.Write((short)MonitorDays);
 
             writer.Write(MonitorInterval1From);
             writer.Write(MonitorInterval1To);
@@ -139,8 +138,7 @@ namespace GoldLimiterShared.Models.MonitorSettings
             writer.Write(MonitorInterval2From);
             writer.Write(MonitorInterval2To);
 
-            value = (short)MonitorSiteSettings;
-            writer.Write(value);
+            writer.Write((short)MonitorSiteSettings);
 
             writer.Write(SitesToMonitor.Count);
             foreach (MonitorSettingsSite site in SitesToMonitor)

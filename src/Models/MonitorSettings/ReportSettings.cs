@@ -132,13 +132,11 @@ namespace GoldLimiterShared.Models.MonitorSettings
 			// E-mail address save
 			this.ReportToEmail.Save(stream);
 			// Short value save
-			short sTempvalue = (short)this.ReportSettingsType;
-			writer.Write(sTempvalue); // short
+			writer.Write((short)this.ReportSettingsType);
 			// Integer (day time and week time, next not yet saved day)
 			writer.Write(this.DailyReportTime);
 			writer.Write(this.WeeklyReportTime);
-			sTempvalue = (short)this.WeeklyReportDay;
-			writer.Write(sTempvalue); // short
+			writer.Write((short)this.WeeklyReportDay);
 			writer.Write(this.MonthlyReportTime);
 			writer.Write(this.MonthlyReportDay);
 			// And we finish with long lasts sent reports time

@@ -61,8 +61,7 @@ namespace GoldLimiterShared.Models.Permission
             BinaryWriter writer = new BinaryWriter(stream);
             writer.Write(m_categoryPermissionType);
             writer.Write(m_categoryID);
-            int permissionsCount = PERMISSION_COUNT;
-            writer.Write(permissionsCount);
+            writer.Write(PERMISSION_COUNT);
 
             m_normalLockPermissions.Save(stream);
             m_timeLockPermissions.Save(stream);

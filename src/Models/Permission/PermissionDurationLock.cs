@@ -63,8 +63,7 @@ namespace GoldLimiterShared.Models.Permission
         /// <returns>Clone of current permission</returns>
         public override Permission Clone()
         {
-            PermissionDurationLock newPermission = (PermissionDurationLock)(MemberwiseClone());
-            return newPermission;
+            return (PermissionDurationLock)MemberwiseClone();
         }
 
         /// <summary>

@@ -50,8 +50,7 @@ namespace GoldLimiterShared.Models.Permission
         /// <returns>Clone of current permission</returns>
         public override Permission Clone()
         {
-            PermissionNormalLock newPermission = (PermissionNormalLock )(MemberwiseClone());
-            return newPermission;
+            return (PermissionNormalLock)MemberwiseClone();
         }
 
         /// <summary>

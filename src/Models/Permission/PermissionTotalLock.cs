@@ -41,8 +41,7 @@ namespace GoldLimiterShared.Models.Permission
         {
             // Every field is a value type, so this member-wise copy is fully independent of the
             // original.
-            var lockClone = (PermissionTotalLock)MemberwiseClone();
-            return lockClone;
+            return (PermissionTotalLock)MemberwiseClone();
         }
 
         public void RemoveLock()

@@ -168,9 +168,9 @@ namespace GoldLimiterShared.Models.Permission
             DatabaseHelper.SaveString(stream, m_description, DescriptionLength);
 
             // Write the params
-            writer.Write((Int16)m_deletable);
-            writer.Write((Int16)m_requiresPassword);
-            writer.Write((Int16)m_canBeModified);
+            writer.Write(m_deletable);
+            writer.Write(m_requiresPassword);
+            writer.Write(m_canBeModified);
 
             // Write the heart of the category
             writer.Write(m_categoryPermissions.Count);
