@@ -83,9 +83,9 @@ namespace GoldLimiterShared.Models.MonitorSettings
 
         public static String GetSpentString(int totalSeconds)
         {
-            int days = totalSeconds / (24 * 3600);
-            int hours = (totalSeconds - days * 3600 * 24) / 3600;
-            int minutes = (totalSeconds - days * 3600 * 24 - hours * 3600) / 60;
+            int days = totalSeconds / (24 * MonitorSettings.SecondsInHour);
+            int hours = (totalSeconds - days * MonitorSettings.SecondsInHour * 24) / MonitorSettings.SecondsInHour;
+            int minutes = (totalSeconds - days * MonitorSettings.SecondsInHour * 24 - hours * MonitorSettings.SecondsInHour) / 60;
 
             String value = String.Empty;
             if (days > 0)
@@ -123,7 +123,7 @@ namespace GoldLimiterShared.Models.MonitorSettings
         {
             get
             {
-                return m_hourlyBillingRate * ((float)TotalSecondsSpent / 3600f);
+                return m_hourlyBillingRate * ((float)TotalSecondsSpent / MonitorSettings.SecondsInHour);
             }
         }
 

@@ -91,11 +91,11 @@ namespace GoldLimiterShared.Models.Permission
             }
 
             totalLock = new PermissionTotalLock();
-            totalLock.CategoryID = 100;
+            totalLock.CategoryID = (int)CategoryType.Custom;
             m_totalLocks.Add(totalLock);
 
             totalLock = new PermissionTotalLock();
-            totalLock.CategoryID = 101;
+            totalLock.CategoryID = (int)CategoryType.Exceptions;
             m_totalLocks.Add(totalLock);
         }
 

@@ -144,14 +144,14 @@ namespace GoldLimiterShared.Models.Permission
             {
                 CategoryPermission categoryPermission = new CategoryPermissionWithSiteList();
 
-                categoryPermission.CategoryID = 100;
+                categoryPermission.CategoryID = (int)CategoryType.Custom;
                 m_categoryPermissions.Add(categoryPermission);
             }
             // Extra - Tracking Exceptions
             {
                 CategoryPermission categoryPermission = new CategoryPermissionWithSiteList();
 
-                categoryPermission.CategoryID = 101;
+                categoryPermission.CategoryID = (int)CategoryType.Exceptions;
                 m_categoryPermissions.Add(categoryPermission);
             }
         }
