@@ -15,7 +15,7 @@ using Xunit;
 namespace GoldLimiterShared.Tests
 {
     /// <summary>
-    /// The jobs that talk to programs outside the library, run against the stand-ins the README names
+    /// The parts of the library that talk to programs outside it, run against the stand-ins the README names
     /// </summary>
     public class OutsideServiceTests
     {
