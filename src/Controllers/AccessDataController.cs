@@ -472,7 +472,7 @@ namespace GoldLimiterShared.Controllers
                         }
                     }
                 }
-                catch (EndOfStreamException ex)
+                catch (EndOfStreamException)
                 {
 
                 }
@@ -779,7 +779,7 @@ namespace GoldLimiterShared.Controllers
                         }
                     }
                 }
-                catch (EndOfStreamException ex)
+                catch (EndOfStreamException)
                 {
 
                 }

@@ -61,7 +61,7 @@ namespace GoldLimiterShared.Controllers
                 fileStream = new FileStream(FileHelper.OptionsFileLocation_GoldMonitor, FileMode.Create, FileAccess.Write);
                 serializer.Serialize(fileStream, m_options);
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
 
             }
@@ -89,7 +89,7 @@ namespace GoldLimiterShared.Controllers
                 // when no load has ever succeeded.
                 m_options = (ProgramSettings) serializer.Deserialize(fileStream);
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
 
             }
