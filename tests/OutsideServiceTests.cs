@@ -76,7 +76,7 @@ namespace GoldLimiterShared.Tests
 
         static string StubPath(string file)
         {
-            var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var folder = new FileInfo(typeof(OutsideServiceTests).Assembly.Location).Directory;
             while (!Directory.Exists(Path.Combine(folder.FullName, "stubs")))
             {
                 folder = folder.Parent;
