@@ -265,7 +265,7 @@ namespace GoldLimiterShared.Controllers
                     // LoadMonitorAccess does.
                     long daysUnix = TimeHelper.GetTotalDaysUnix(currentTime);
 
-                    var ar = new MonitorAccessRow()
+                    var accessRow = new MonitorAccessRow()
                     {
                         DomainId = randomDomain,
                         Duration = 120,
@@ -279,28 +279,28 @@ namespace GoldLimiterShared.Controllers
                     {
                         if (m_loadedDomainRows[randomDomain].DailyAccessData.ContainsKey(daysUnix))
                         {
-                            m_loadedDomainRows[randomDomain].DailyAccessData[daysUnix].MonitorAccessRows.Add(ar);
+                            m_loadedDomainRows[randomDomain].DailyAccessData[daysUnix].MonitorAccessRows.Add(accessRow);
                         }
                         else
                         {
                             var dailyAccessData = new DailyAccessData(daysUnix);
                             m_loadedDomainRows[randomDomain].DailyAccessData.Add(daysUnix, dailyAccessData);
-                            dailyAccessData.MonitorAccessRows.Add(ar);
+                            dailyAccessData.MonitorAccessRows.Add(accessRow);
                         }
                         
                     }
                     else
                     {
-                        var mar = new MonitorDomainRow()
+                        var domainRow = new MonitorDomainRow()
                         {
                             Id = randomDomain,
                             Domain = domain, 
                         };
-                        m_loadedDomainRows.Add(randomDomain, mar);
+                        m_loadedDomainRows.Add(randomDomain, domainRow);
 
                         var dailyAccessData = new DailyAccessData(daysUnix);
                         m_loadedDomainRows[randomDomain].DailyAccessData.Add(daysUnix, dailyAccessData);
-                        dailyAccessData.MonitorAccessRows.Add(ar);
+                        dailyAccessData.MonitorAccessRows.Add(accessRow);
                     }
 
                 }
@@ -524,9 +524,9 @@ namespace GoldLimiterShared.Controllers
             {
                 // The hourly rate comes from the settings header at the time of the call. Each
                 // result row prices its own time with it.
-                var mdr = new MonitorResultRow(MonitorSettingsController.Instance.Header.HourlyBillingRate);
-                mdr.Domain = domain.Domain;
-                MonitorResultsHelper.PushToHierarchyResultRow(resultsMap, mdr);
+                var resultRow = new MonitorResultRow(MonitorSettingsController.Instance.Header.HourlyBillingRate);
+                resultRow.Domain = domain.Domain;
+                MonitorResultsHelper.PushToHierarchyResultRow(resultsMap, resultRow);
 
                 bool totalDaysCounted = false;
                 // Day numbers are walked one by one and looked up in the domain's daily map. Days
@@ -546,12 +546,12 @@ namespace GoldLimiterShared.Controllers
                                     // from the days that have data. It is only set once the domain
                                     // has at least one monitored access, and otherwise stays at
                                     // its default.
-                                    mdr.TotalDaysCounted = MonitorSettingsController.Instance.GetDaysCountForMonitoring(startingBillingDate, endBillingDate);
+                                    resultRow.TotalDaysCounted = MonitorSettingsController.Instance.GetDaysCountForMonitoring(startingBillingDate, endBillingDate);
                                     totalDaysCounted = true;
                                 }
 
-                                mdr.AddTotalSecondsSpent(access.Duration);
-                                mdr.AccessData.Add(access);
+                                resultRow.AddTotalSecondsSpent(access.Duration);
+                                resultRow.AccessData.Add(access);
 
                             }
                         }
@@ -584,21 +584,21 @@ namespace GoldLimiterShared.Controllers
             var resultsMap = new Dictionary<string, MonitorResultRow>();
             // The date is reduced to its day number, the same key LoadMonitorAccess uses, so the
             // time of day in `date` does not matter.
-            long date_daysUnix = TimeHelper.GetTotalDaysUnix(date);
+            long dateDaysUnix = TimeHelper.GetTotalDaysUnix(date);
             foreach (var domain in m_loadedDomainRows.Values)
             {
-                if (domain.DailyAccessData.ContainsKey(date_daysUnix))
+                if (domain.DailyAccessData.ContainsKey(dateDaysUnix))
                 {
-                    var mdr = new MonitorResultRow(MonitorSettingsController.Instance.Header.HourlyBillingRate);
-                    mdr.Domain = domain.Domain;
-                    MonitorResultsHelper.PushToHierarchyResultRow(resultsMap, mdr);
-                    mdr.TotalDaysCounted = 1;
-                    foreach (var access in domain.DailyAccessData[date_daysUnix].MonitorAccessRows)
+                    var resultRow = new MonitorResultRow(MonitorSettingsController.Instance.Header.HourlyBillingRate);
+                    resultRow.Domain = domain.Domain;
+                    MonitorResultsHelper.PushToHierarchyResultRow(resultsMap, resultRow);
+                    resultRow.TotalDaysCounted = 1;
+                    foreach (var access in domain.DailyAccessData[dateDaysUnix].MonitorAccessRows)
                     {
                         if (MonitorSettingsController.Instance.ShouldBeMonitored(domain.Domain, access.AccessTime))
                         {
-                            mdr.AddTotalSecondsSpent(access.Duration);
-                            mdr.AccessData.Add(access);
+                            resultRow.AddTotalSecondsSpent(access.Duration);
+                            resultRow.AccessData.Add(access);
                         }
                     }
                 }
@@ -668,9 +668,9 @@ namespace GoldLimiterShared.Controllers
 
             foreach (var domain in m_loadedDomainRows.Values)
             {
-                var mdr = new MonitorResultRow(MonitorSettingsController.Instance.Header.HourlyBillingRate);
-                mdr.Domain = domain.Domain;
-                MonitorResultsHelper.PushToHierarchyResultRow(resultsMap, mdr);
+                var resultRow = new MonitorResultRow(MonitorSettingsController.Instance.Header.HourlyBillingRate);
+                resultRow.Domain = domain.Domain;
+                MonitorResultsHelper.PushToHierarchyResultRow(resultsMap, resultRow);
 
                 bool totalDaysCounted = false;
                 for (long i = startingBillingDate; i <= endBillingDate; i++)
@@ -685,12 +685,12 @@ namespace GoldLimiterShared.Controllers
                             {
                                 if (!totalDaysCounted)
                                 {
-                                    mdr.TotalDaysCounted = MonitorSettingsController.Instance.GetDaysCountForMonitoring(startingBillingDate, endBillingDate);
+                                    resultRow.TotalDaysCounted = MonitorSettingsController.Instance.GetDaysCountForMonitoring(startingBillingDate, endBillingDate);
                                     totalDaysCounted = true;
                                 }
 
-                                mdr.AddTotalSecondsSpent(access.Duration);
-                                mdr.AccessData.Add(access);
+                                resultRow.AddTotalSecondsSpent(access.Duration);
+                                resultRow.AccessData.Add(access);
                             }
                         }
                         
